@@ -80,8 +80,7 @@ namespace TELLETOR.Managment.GameMode
             Gizmos.DrawWireSphere(fish_sceneSettings.owlSightTransform.position, fish_gameplaySettings.owlSightRadius);
             Gizmos.DrawWireCube(sceneSettings.transform.position, fish_gameplaySettings.playgroundArea * 2.0f);
 
-            // Starts at 1, so pool entry 0 gets no gizmo.
-            for (int i = 1; i < preyPool.Length; i++)
+            for (int i = 0; i < preyPool.Length; i++)
             {
                 if (preyPool[i])
                     Gizmos.DrawWireCube(preyPool[i].transform.position, gameplaySettings.preyDimension);
@@ -142,6 +141,7 @@ namespace TELLETOR.Managment.GameMode
             // Allocated per location here, after base.Initialize, so the owl loop indexes it
             // safely.
             preyNextSpawnTime = new float[fishSceneSettings.preyLocations.Length];
+            otterFootstepNextTime = 0.0f;
         }
 
         private void ProcessOtterMechanic(float dt)

@@ -102,8 +102,9 @@ namespace TELLETOR.Managment.GameMode
 			}
 
 			preyPoolIterator = 0;
-			// Starts all zero, so until a slot is despawned it reads as occupying location 0.
+			// Every slot starts free (-1), as DespawnPrey leaves it.
 			preyPoolSpawnLocation = new int[preyPool.Length];
+			Array.Fill(preyPoolSpawnLocation, -1);
 		}
 		
 		protected void DeinitializePreyMechanic()
