@@ -82,7 +82,8 @@ public static class Program
         var selected = EventSystem.current ? EventSystem.current.currentSelectedGameObject : null;
         screen.AppendLine($"selected: {(selected ? selected.name : "none")}");
         foreach (var animator in Object.FindObjectsOfType<Animator>().Where(a => !a.GetComponent<AnimatorParameter>()))
-            screen.AppendLine($"animator {animator.name}: speed {animator.speed:0.00}, Offset {animator.GetFloat("Offset"):0.00}, Speed {animator.GetFloat("Speed"):0.00}");
+            screen.AppendLine($"animator {animator.name}: speed {animator.speed:0.00}" +
+                (animator.GetComponent<AnimatorOffset>() ? $", Offset {animator.GetFloat("Offset"):0.00}, Speed {animator.GetFloat("Speed"):0.00}" : ""));
 
         foreach (var scene in Object.FindObjectsOfType<MouseHunt_SceneSettings>())
             screen.AppendLine($"otter {scene.otterTransform.position}, owl {scene.owlTransform.position}");
