@@ -75,8 +75,8 @@ namespace UnityEngine.EventSystems
 
     /// <summary>
     /// Keeps the selection; while enabled, each frame sends pointer enters for the object the
-    /// host's pointer moved onto, and a click or Submit clicks the
-    /// button under the pointer or the selected one.
+    /// host's pointer moved onto, and a click or Submit clicks the button under the pointer or the
+    /// selected one.
     /// </summary>
     public class EventSystem : MonoBehaviour
     {
