@@ -95,6 +95,5 @@ namespace UnityEngine
         public static void DrawLine(Vector3 from, Vector3 to) => shapes.Add($"line {from} {to} {color}");
         public static void DrawWireSphere(Vector3 center, float radius) => shapes.Add($"wire sphere {center} r {radius:0.00} {color}");
         public static void DrawWireCube(Vector3 center, Vector3 size) => shapes.Add($"wire cube {center} size {size} {color}");
-        public static void DrawCube(Vector3 center, Vector3 size) => shapes.Add($"cube {center} size {size} {color}");
     }
 }

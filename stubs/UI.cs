@@ -76,7 +76,7 @@ namespace UnityEngine.EventSystems
     /// <summary>
     /// Keeps the selection; while enabled, each frame sends pointer enters for the object the
     /// host's pointer moved onto, and a click or Submit clicks the button under the pointer or the
-    /// selected one.
+    /// selected one. A click off UI clears the selection.
     /// </summary>
     public class EventSystem : MonoBehaviour
     {
@@ -126,6 +126,8 @@ namespace UnityEngine.EventSystems
                 }
             }
 
+            if (this.clickPending && this.pointerTarget == null)
+                this.currentSelectedGameObject = null;
             var pressed = this.clickPending ? this.pointerTarget : Input.GetButtonDown("Submit") ? this.currentSelectedGameObject : null;
             this.clickPending = false;
             var button = pressed ? pressed.GetComponent<UI.Button>() : null;

@@ -5,7 +5,6 @@ using TELLETOR.Managment;
 using TELLETOR.Managment.GameMode;
 using TELLETOR.Utils;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>
@@ -22,19 +21,22 @@ public class RuleTests
     [Fact]
     public void MenuSelectsAtRandomFollowsHoverAndRestoresAClearedSelection()
     {
-        var first = Enumerable.Range(1, 8).Select(seed =>
+        var first = new string[8];
+        var restored = new string[8];
+        for (int seed = 1; seed <= 8; seed++)
         {
             Game.Open(0, seed: seed);
             Game.Run("1");
-            return Game.Selected;
-        });
-        Assert.Equal(new[] { "OtterButton", "OwlButton" }, first.Distinct().OrderBy(n => n));
+            first[seed - 1] = Game.Selected;
 
-        Game.Run("hover OwlButton", "1", "hover", "1");
-        Assert.Equal("OwlButton", Game.Selected);
-        EventSystem.current.SetSelectedGameObject(null);
-        Game.Run("1");
-        Assert.NotNull(Game.Selected);
+            Game.Run("hover OwlButton", "1", "hover", "1");
+            Assert.Equal("OwlButton", Game.Selected);
+            Game.Run("click", "2");
+            restored[seed - 1] = Game.Selected;
+        }
+
+        Assert.Equal(new[] { "OtterButton", "OwlButton" }, first.Distinct().OrderBy(n => n));
+        Assert.Equal(new[] { "OtterButton", "OwlButton" }, restored.Distinct().OrderBy(n => n));
     }
 
     [Fact]
