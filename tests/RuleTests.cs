@@ -117,6 +117,16 @@ public class RuleTests
     }
 
     [Fact]
+    public void RoundEndedMidAttackLeavesTheOwlOnItsPerchInTheNextRound()
+    {
+        Game.Open(1);
+        var owl = ((MouseHunt_SceneSettings)Game.Find<GameController>().sceneSettings).owlTransform;
+        Game.Run("45", "Fire1", "20", "Cancel", "14", "Submit", "43");
+        Assert.Equal(new Vector3(-9.0f, 4.0f, 0.0f), owl.position);
+        Assert.True(Assert.Single(Game.Prey).transform.position.y > -5.0f);
+    }
+
+    [Fact]
     public void OtterStaysInsideThePond()
     {
         Game.Open(2);

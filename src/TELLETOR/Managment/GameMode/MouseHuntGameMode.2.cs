@@ -159,6 +159,9 @@ namespace TELLETOR.Managment.GameMode
 		private void DeinitializeOwlMechanic()
 		{
 			mouseSceneSettings.otterAnimator.speed = 0.0f;
+			// Stops an attack or return flight, so it does not complete in the next round.
+			DOTween.Kill(mouseSceneSettings.owlTransform);
+			this.preyCatchCount = 0;
 		}
 
 		private void DoOwlAttack()
