@@ -244,6 +244,7 @@ public class RuleTests
         Game.Open(0);
         Game.Find<AudioController>().adaptiveAudioTrack = "Missing";
         Assert.Contains("Error: [AudioController].Load: Adaptive track with label 'Missing' could not be found!", Game.Output("1"));
+        Assert.Equal(new[] { "Wind", "Water" }, Game.Playing(Game.Find<AudioController>()));
         Assert.False(Scenes.audioDatabase.GetTrack("Missing", out var track));
         Assert.NotNull(track);
     }

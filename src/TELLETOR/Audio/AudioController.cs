@@ -32,11 +32,11 @@ namespace TELLETOR.Audio
         public void LoadAdaptiveAudio(string trackLabel)
         {
             AdaptiveAudioTrack loadedAdaptiveTrack;
-            // On a missing label adaptiveAudioSources stays null, and PlayAdaptiveAudio then
-            // throws.
+            // On a missing label no adaptive layer is loaded, so PlayAdaptiveAudio plays none.
             if (!audioDatabase.GetTrack(trackLabel, out loadedAdaptiveTrack))
             {
                 Debug.LogErrorFormat(this, "[AudioController].Load: Adaptive track with label '{0}' could not be found!", trackLabel);
+                this.adaptiveAudioSources = new AudioSource[0];
                 return;
             }
 
