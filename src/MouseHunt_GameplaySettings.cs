@@ -22,7 +22,7 @@ public class MouseHunt_GameplaySettings : BaseGameplaySettings
     /// </summary>
     public float owlAttackDuration = 2.0f;
     /// <summary>
-    /// Used as an absolute time against currentTime, not as a delay from now.
+    /// The delay from the end of an attack until the owl flies back.
     /// </summary>
     public float owlOffScreenCooldown = 1.0f;
     public float owlReturnDuration = 1.0f;

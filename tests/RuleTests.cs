@@ -127,6 +127,32 @@ public class RuleTests
     }
 
     [Fact]
+    public void RestartedRoundScoresNoMouseLeftRunningInTheRoundBefore()
+    {
+        var settings = OpenMouseHunt();
+        var scene = (MouseHunt_SceneSettings)Game.Find<GameController>().sceneSettings;
+        Game.Run("45", "Cancel", "20");
+        settings.preyChanceOfSpawn = 0.0f;
+        scene.preyPoolTransform.position = new Vector3(9.0f, 5.0f, 0.0f);
+        Game.Run("Submit", "2", "Fire1", "80");
+        Assert.Equal(0, Scenes.statistics.score);
+    }
+
+    [Fact]
+    public void OwlSightWandersInsideAPondAwayFromTheOrigin()
+    {
+        Game.Open(2);
+        var scene = (FishHunt_SceneSettings)Game.Find<GameController>().sceneSettings;
+        scene.transform.position = new Vector3(20.0f, 0.0f, 0.0f);
+        scene.owlSightTransform.position = scene.transform.position;
+        for (int frame = 0; frame < 1000; frame++)
+        {
+            Game.Run("1");
+            Assert.True(new Rect(14.0f, -4.0f, 12.0f, 8.0f).Contains(scene.owlSightTransform.position));
+        }
+    }
+
+    [Fact]
     public void OtterStaysInsideThePond()
     {
         Game.Open(2);

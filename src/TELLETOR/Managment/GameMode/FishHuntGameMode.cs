@@ -132,8 +132,8 @@ namespace TELLETOR.Managment.GameMode
         private Vector2 GetRandomSightDestination()
         {
             return new Vector2(
-                UnityEngine.Random.Range(-playgroundRect.xMax, playgroundRect.xMax),
-                UnityEngine.Random.Range(-playgroundRect.yMax, playgroundRect.yMax));
+                UnityEngine.Random.Range(playgroundRect.x, playgroundRect.xMax),
+                UnityEngine.Random.Range(playgroundRect.y, playgroundRect.yMax));
         }
 
         public void InitializeOtterMechanic()
@@ -201,6 +201,7 @@ namespace TELLETOR.Managment.GameMode
             else
             {
                 fishSceneSettings.otterAnimator.speed = 0.0f;
+                currentOtterSpeed = 0.0f;
             }
 
             // The swim sounds repeat on a fixed interval; between repeats, sound is cut once speed

@@ -96,6 +96,7 @@ namespace TELLETOR.Managment.GameMode
 			{
 				preyPool[i] = GameObject.Instantiate(gameplaySettings.preyPrefab, sceneSettings.preyPoolTransform);
 				preyPoolSFXObjects[i] = preyPool[i].GetComponent<SFXObject>();
+				preyPoolStatus[i] = PreyStatus.Unused;
 				preySFXNextFootstepTime[i] = 0.0f;
 				preyPoolAnimator[i] = preyPool[i].GetComponent<AnimatorParameter>();
 				preyPool[i].SetActive(false);

@@ -33,8 +33,8 @@ namespace TELLETOR.Managment.GameMode
         private float currentOtterSpeed;
 
         /// <summary>
-        /// Cooldown and return timers are set to raw durations and compared with currentTime, not
-        /// offset from it.
+        /// Cooldown and return timers are set as currentTime plus their durations and compared
+        /// with currentTime.
         /// </summary>
         private float nextCooldownTimer;
         private float nextReturnTimer;
@@ -90,9 +90,8 @@ namespace TELLETOR.Managment.GameMode
 
         private void InitializeOwlMechanic()
         {
-            // Entering has no case in ProcessOwlMechanic, so the owl waits there until the state
-            // changes.
-            owlStatus = OwlStatus.Entering;
+            // Free, so the owl attacks once nextAttackTimer has passed.
+            owlStatus = OwlStatus.Free;
             nextAttackTimer = mouseGameplaySettings.owlAttackDuration;
             mouseSceneSettings.owlTransform.position = mouseSceneSettings.owlAttackPath[0].position;
         }
@@ -110,18 +109,19 @@ namespace TELLETOR.Managment.GameMode
                     {
                         var target = mouseSceneSettings.owlAttackPath[owlAttackTargetPathIterator];
 
-                        mouseSceneSettings.owlTransform.position = Vector3.SmoothDamp(mouseSceneSettings.owlTransform.position, target.position, ref owlVelocity, mouseGameplaySettings.owlAttackDuration);
+                        // The body flies so that its claw point, not the body, meets the path point.
+                        mouseSceneSettings.owlTransform.position = Vector3.SmoothDamp(mouseSceneSettings.owlTransform.position, target.position - mouseGameplaySettings.owlClawOffset, ref owlVelocity, mouseGameplaySettings.owlAttackDuration);
                         // claw holds for frames where the claw point is within 0.1 of the current
                         // path point; it gates every catch.
                         claw = Vector3.Distance(mouseSceneSettings.owlTransform.position + mouseGameplaySettings.owlClawOffset, target.transform.position) < 0.1f;
-                        if (Vector3.Distance(mouseSceneSettings.owlTransform.position, target.position) < 0.1f)
+                        if (claw)
                         {
-                            // Advances only when the owl body, not the claw, reaches the point.
+                            // Advances when the claw reaches the point.
                             owlAttackTargetPathIterator++;
                             if (owlAttackTargetPathIterator >= mouseSceneSettings.owlAttackPath.Length)
                             {
                                 owlStatus = OwlStatus.Leaving;
-                                nextCooldownTimer = mouseGameplaySettings.owlOffScreenCooldown;
+                                nextCooldownTimer = currentTime + mouseGameplaySettings.owlOffScreenCooldown;
                                 mouseSceneSettings.owlSFXObject.PlaySFX(SFXCommand.owlQuick, false);
                             }
                         }
@@ -134,15 +134,16 @@ namespace TELLETOR.Managment.GameMode
                         if (currentTime > nextCooldownTimer)
                         {
                             owlStatus = OwlStatus.Cooldown;
-                            nextReturnTimer = mouseGameplaySettings.owlReturnDuration;
+                            nextReturnTimer = currentTime + mouseGameplaySettings.owlReturnDuration;
+                            owlAttackTargetPathIterator = mouseSceneSettings.owlReturnPath.Length - 1;
                         }
                     }
                     break;
 
                 case OwlStatus.Cooldown:
                     {
-                        // The index starts at the attack path's last index, so the return path is
-                        // walked from that index down.
+                        // The index starts at the return path's last index, so the return path is
+                        // walked from its end down.
                         var target = mouseSceneSettings.owlReturnPath[owlAttackTargetPathIterator];
                         claw = false;
 
@@ -216,6 +217,7 @@ namespace TELLETOR.Managment.GameMode
             else
             {
                 mouseSceneSettings.otterAnimator.speed = 0.0f;
+                currentOtterSpeed = 0.0f;
             }
 
             if (currentTime > otterFootstepNextTime)
@@ -248,9 +250,9 @@ namespace TELLETOR.Managment.GameMode
             preyPoolAnimator[preyPoolIterator].ResetTrigger("Despawn");
 
             preyPoolSFXObjects[preyPoolIterator].PlaySFX(SFXCommand.mouseSpawn, false);
-            // The first footstep is staggered as an absolute time in 0..interval, so mice do not
-            // squeak together.
-            preySFXNextFootstepTime[preyPoolIterator] = Random.Range(0.0f, mouseGameplaySettings.mouseSFXFootstepInterval);
+            // The first footstep is staggered by 0..interval from now, so mice do not squeak
+            // together.
+            preySFXNextFootstepTime[preyPoolIterator] = currentTime + Random.Range(0.0f, mouseGameplaySettings.mouseSFXFootstepInterval);
         }
 
         protected override void ProcessPreyMechanic(float dt)
