@@ -31,11 +31,10 @@ namespace TELLETOR.Managment.GameMode
         private float currentOtterSpeed;
 
         /// <summary>
-        /// Fixed at 10 entries; the prey loop walks this length, so the pool must have at least 10
-        /// entries.
+        /// Sized preyPoolSize like the pool; the prey loop walks this length.
         /// </summary>
-        private float[] preyPoolDespawnTime = new float[10];
-        private bool[] preyPoolDespawnActive = new bool[10];
+        private float[] preyPoolDespawnTime = new float[preyPoolSize];
+        private bool[] preyPoolDespawnActive = new bool[preyPoolSize];
 
         public FishHuntGameMode(BaseSceneSettings sceneSettings, BaseGameplaySettings gameplaySettings, GameStatistics gameStatistics)
             : base(sceneSettings, gameplaySettings)
