@@ -27,8 +27,7 @@ public class LandingPageAnimator : MonoBehaviour
         // The fade-in is skipped in the editor, so the overlay keeps its editor alpha there.
         if (!Application.isEditor)
         {
-            var temp = new Color(overlay.color.r, overlay.color.g, overlay.color.b, 1.0f);
-            overlay.color = temp;
+            overlay.color = new Color(overlay.color.r, overlay.color.g, overlay.color.b, 1.0f);
             overlay.DOFade(0.0f, 0.5f);
         }
     }

@@ -51,8 +51,7 @@ namespace TELLETOR.Managment
             eventSystem = EventSystem.current;
             if (!Application.isEditor)
             {
-                var temp = new Color(overlay.color.r, overlay.color.g, overlay.color.b, 1.0f);
-                overlay.color = temp;
+                overlay.color = new Color(overlay.color.r, overlay.color.g, overlay.color.b, 1.0f);
                 overlay.DOFade(0.0f, 0.5f);
             }
             versionNumber.text = Application.version;

@@ -258,9 +258,7 @@ namespace TELLETOR.Managment.GameMode
                         // until the animation ends.
                         if (!preyPoolDespawnActive[i])
                         {
-                            // Copied to a local so the callback sees this index.
-                            var it = i;
-                            OnPreyDurationFinished(it);
+                            OnPreyDurationFinished(i);
                         }
                     }
                     else if(preyPoolStatus[i] == PreyStatus.Running && currentTime > preySFXNextFootstepTime[i])

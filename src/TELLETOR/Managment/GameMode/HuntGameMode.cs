@@ -155,16 +155,15 @@ namespace TELLETOR.Managment.GameMode
 			if (preyPoolIterator >= preyPoolSize)
 				preyPoolIterator = 0;
 
-			var currentIterator = preyPoolIterator;
-			preyPool[currentIterator].transform.position = sceneSettings.preyLocations[locationIndex].position;
-			preyPool[currentIterator].SetActive(true);
+			preyPool[preyPoolIterator].transform.position = sceneSettings.preyLocations[locationIndex].position;
+			preyPool[preyPoolIterator].SetActive(true);
 			
 			// The hook runs before the status becomes Running, so it sees the slot as it was left
 			// by the previous use.
-			SpawnPreyExecutionHook(currentIterator);
+			SpawnPreyExecutionHook(preyPoolIterator);
 
-			preyPoolStatus[currentIterator] = PreyStatus.Running;
-			preyPoolSpawnLocation[currentIterator] = locationIndex;
+			preyPoolStatus[preyPoolIterator] = PreyStatus.Running;
+			preyPoolSpawnLocation[preyPoolIterator] = locationIndex;
 
 			preyPoolIterator++;
 		}

@@ -276,8 +276,7 @@ namespace TELLETOR.Managment.GameMode
 				Mathf.Lerp(this.mouseGameplaySettings.otterSpeed.min, this.mouseGameplaySettings.otterSpeed.max, turnDot), 
 				ref refVelocity, this.mouseGameplaySettings.otterSpeedDamping);
 				
-			var translatePos = (mouseSceneSettings.otterTransform.position + this.currentOtterSpeed * dt * mouseSceneSettings.otterTransform.right);
-			mouseSceneSettings.otterTransform.position = translatePos;
+			mouseSceneSettings.otterTransform.position += this.currentOtterSpeed * dt * mouseSceneSettings.otterTransform.right;
 
 			var rightRef = Vector3.zero;
 			// Steers the otter's right axis toward the destination; the otter always moves along
@@ -301,13 +300,12 @@ namespace TELLETOR.Managment.GameMode
 		
 		private void OnOtterReachedDestination()
 		{
-			var oldDestination = otterDestinationIndex;
 			var newDestination = UnityEngine.Random.Range(0, sceneSettings.preyLocations.Length);
 
 			// Prevent direct loops
 			if (sceneSettings.preyLocations.Length > 1)
 			{
-				while (oldDestination == newDestination)
+				while (otterDestinationIndex == newDestination)
 				{
 					newDestination = UnityEngine.Random.Range(0, sceneSettings.preyLocations.Length);
 				}
@@ -333,9 +331,9 @@ namespace TELLETOR.Managment.GameMode
 			this.preyPoolSFXObjects[preyPoolIterator].PlaySFX(SFXCommand.mouseQuick);
 			// The mouse falls to y = -5 over two seconds with an accelerating ease, then despawns
 			// itself unless caught first.
-			var tween = preyPool[preyPoolIterator].transform.DOMoveY(-5f, 2.0f)
-				.OnComplete(() => { this.DespawnMouse(preyPoolIterator); });
-			tween.SetEase(Ease.InQuad);
+			preyPool[preyPoolIterator].transform.DOMoveY(-5f, 2.0f)
+				.OnComplete(() => { this.DespawnMouse(preyPoolIterator); })
+				.SetEase(Ease.InQuad);
 		}
 
 		private void DespawnMouse(int index)
