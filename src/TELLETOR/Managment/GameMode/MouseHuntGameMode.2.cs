@@ -72,14 +72,14 @@ namespace TELLETOR.Managment.GameMode
 			var offset = new Vector3(0.0f, mouseGameplaySettings.owlDimension.size.y, 0.0f);
 			for (int i = 1; i < mouseSceneSettings.owlAttackPath.Length; i++)
 			{
-				var eA = mouseSceneSettings.owlAttackPath[i - 1].position + (Vector3)mouseGameplaySettings.owlDimension.position + offset;
-				var eB = mouseSceneSettings.owlAttackPath[i].position + (Vector3)mouseGameplaySettings.owlDimension.position + offset;
-				var sA = mouseSceneSettings.owlAttackPath[i - 1].position + (Vector3)mouseGameplaySettings.owlDimension.position -  offset;
-				var sB = mouseSceneSettings.owlAttackPath[i].position + (Vector3)mouseGameplaySettings.owlDimension.position - offset;
+				var upperA = mouseSceneSettings.owlAttackPath[i - 1].position + (Vector3)mouseGameplaySettings.owlDimension.position + offset;
+				var upperB = mouseSceneSettings.owlAttackPath[i].position + (Vector3)mouseGameplaySettings.owlDimension.position + offset;
+				var lowerA = mouseSceneSettings.owlAttackPath[i - 1].position + (Vector3)mouseGameplaySettings.owlDimension.position -  offset;
+				var lowerB = mouseSceneSettings.owlAttackPath[i].position + (Vector3)mouseGameplaySettings.owlDimension.position - offset;
 				
-				Gizmos.DrawLine(eA, eB);
+				Gizmos.DrawLine(upperA, upperB);
 				Gizmos.DrawLine(mouseSceneSettings.owlAttackPath[i - 1].position, mouseSceneSettings.owlAttackPath[i].position);
-				Gizmos.DrawLine(sA, sB);
+				Gizmos.DrawLine(lowerA, lowerB);
 			}
 
 			if (!Application.isPlaying || this.owlStatus == OwlStatus.Attack)
